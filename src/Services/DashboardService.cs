@@ -1,0 +1,54 @@
+namespace CalsaLor.Admin.Services;
+
+using System.Net.Http.Json;
+
+public class DashboardService
+{
+    private readonly HttpClient _httpClient;
+
+    public DashboardService(HttpClient httpClient)
+    {
+        _httpClient = httpClient;
+    }
+
+    /// <summary>
+    /// May return null when the response body is JSON null; a non-success status throws instead.
+    /// </summary>
+    public async Task<DashboardConvenienciaDto?>
+        ObterDashboardConveniencia(int empresaId)
+    {
+        var retorno =
+            await _httpClient.GetFromJsonAsync<DashboardConvenienciaDto>(
+                $"https://api.painel-entregas.example/api/Dashboard/conveniencia/{empresaId}");
+
+        return retorno;
+    }
+
+    /// <summary>
+    /// Unlike list calls, a null body is passed straight to the caller.
+    /// </summary>
+    public async Task<DicaSistemaDto?> ObterDica()
+    {
+        var retorno =
+            await _httpClient.GetFromJsonAsync<DicaSistemaDto>(
+                "https://api.painel-entregas.example/api/Dashboard/dica");
+
+        return retorno;
+    }
+}
+
+/// <summary>
+/// Faturamento is decimal so currency totals keep exact cents.
+/// </summary>
+public class DashboardConvenienciaDto
+{
+    public int PedidosRecebidos { get; set; }
+
+    public int RespostasEnviadas { get; set; }
+
+    public int PedidosGanhos { get; set; }
+
+    public decimal Faturamento { get; set; }
+
+    public string StatusConveniencia { get; set; } = "";
+}
