@@ -52,3 +52,13 @@ public class DashboardConvenienciaDto
 
     public string StatusConveniencia { get; set; } = "";
 }
+
+/// <summary>
+/// Tip shown on the shop dashboard.
+/// </summary>
+public class DicaSistemaDto
+{
+    public string Titulo { get; set; } = "";
+
+    public string Texto { get; set; } = "";
+}

@@ -8,7 +8,7 @@ using CalsaLor.Admin.Services;
 
 namespace CalsaLor.Admin.Components.Dialogs
 {
-    public partial class ResponderPedidoDialog
+    public partial class ResponderPedidoDialog : ComponentBase
     {
         [CascadingParameter]
         private IMudDialogInstance MudDialog { get; set; } = null!;

@@ -209,6 +209,14 @@ namespace CalsaLor.Admin.Components.Pages
                 }
             }));
             builder.CloseComponent();
+
+            builder.OpenComponent<MudButton>(113);
+            builder.AddComponentParameter(114, "Variant", Variant.Filled);
+            builder.AddComponentParameter(115, "Color", Color.Primary);
+            builder.AddComponentParameter(116, "Class", "mt-4");
+            builder.AddComponentParameter(117, "Href", $"/clientes/{Id}/editar");
+            builder.AddAttribute(118, "ChildContent", (RenderFragment)(t => t.AddMarkupContent(119, "EDITAR")));
+            builder.CloseComponent();
         }
 
         /// <summary>
