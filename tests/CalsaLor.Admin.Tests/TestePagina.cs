@@ -84,8 +84,9 @@ public abstract class TestePagina : BunitContext, IAsyncLifetime
     /// </summary>
     protected static void Preencher<TValor>(IRenderedComponent<ContainerFragment> cut, string rotulo, TValor valor)
     {
-        var campo = Campo<TValor>(cut, rotulo);
-        cut.InvokeAsync(() => campo.ValueChanged.InvokeAsync(valor)).GetAwaiter().GetResult();
+        MudBaseInput<TValor>? campo = null;
+        cut.WaitForAssertion(() => campo = Campo<TValor>(cut, rotulo));
+        cut.InvokeAsync(() => campo!.ValueChanged.InvokeAsync(valor)).GetAwaiter().GetResult();
     }
 
     protected static MudBaseInput<TValor> Campo<TValor>(IRenderedComponent<ContainerFragment> cut, string rotulo) =>
@@ -95,13 +96,26 @@ public abstract class TestePagina : BunitContext, IAsyncLifetime
         cut.FindComponents<MudTextField<string>>().First(c => c.Instance.Label == rotulo).Find("input").Blur();
 
     /// <summary>
+    /// A user can only reach the page behind a modal dialog once it has closed.
+    /// </summary>
+    protected static void DialogoFechado(IRenderedComponent<ContainerFragment> cut) =>
+        cut.WaitForAssertion(() =>
+        {
+            Assert.Empty(cut.FindAll(".mud-dialog"));
+            Assert.All(cut.FindComponents<MudDialog>(), d => Assert.False(d.Instance.Visible));
+        });
+
+    /// <summary>
     /// Waits for the button to be shown and enabled, as a user would, then clicks it.
     /// </summary>
     protected static void Clicar(IRenderedComponent<ContainerFragment> cut, string texto)
     {
-        cut.WaitForAssertion(() => Assert.Contains(cut.FindAll("button"),
-            b => b.TextContent.Trim() == texto && !b.HasAttribute("disabled")));
-        cut.FindAll("button").Last(b => b.TextContent.Trim() == texto).Click();
+        cut.WaitForAssertion(() =>
+        {
+            var botao = cut.FindAll("button").LastOrDefault(b => b.TextContent.Trim() == texto && !b.HasAttribute("disabled"));
+            Assert.NotNull(botao);
+            botao.Click();
+        });
     }
 
     Task IAsyncLifetime.InitializeAsync() => Task.CompletedTask;
