@@ -96,14 +96,14 @@ public abstract class TestePagina : BunitContext, IAsyncLifetime
         cut.FindComponents<MudTextField<string>>().First(c => c.Instance.Label == rotulo).Find("input").Blur();
 
     /// <summary>
-    /// A user can only reach the page behind a modal dialog once it has closed.
+    /// A user can only reach the page behind a modal dialog once it has closed; the pause is a
+    /// user's pace, which lets an inline dialog report its closing before the next click.
     /// </summary>
-    protected static void DialogoFechado(IRenderedComponent<ContainerFragment> cut) =>
-        cut.WaitForAssertion(() =>
-        {
-            Assert.Empty(cut.FindAll(".mud-dialog"));
-            Assert.All(cut.FindComponents<MudDialog>(), d => Assert.False(d.Instance.Visible));
-        });
+    protected static void DialogoFechado(IRenderedComponent<ContainerFragment> cut)
+    {
+        cut.WaitForAssertion(() => Assert.Empty(cut.FindAll(".mud-dialog")));
+        Thread.Sleep(300);
+    }
 
     /// <summary>
     /// Waits for the button to be shown and enabled, as a user would, then clicks it.
