@@ -25,7 +25,7 @@ public class ClientesTests : TestePagina
 
         var edicao = Pagina<ClienteEditar>(("Id", 1));
         Preencher(edicao, "Nome", "Ana Souza Lima");
-        edicao.Find("input[type=checkbox]").Change(false);
+        edicao.WaitForAssertion(() => edicao.Find("input[type=checkbox]").Change(false));
         Preencher(edicao, "Nova Senha", "nova1");
         Preencher(edicao, "Confirmar Nova Senha", "nova1");
         Clicar(edicao, "Salvar");

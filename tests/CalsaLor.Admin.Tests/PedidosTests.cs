@@ -10,7 +10,7 @@ public class PedidosTests : TestePagina
         cut.FindAll(".mud-typography-h6").Select(t => t.TextContent.Trim()).Where(t => t.StartsWith("Pedido #")).ToList();
 
     private static void Filtrar(IRenderedComponent<ContainerFragment> cut, string titulo) =>
-        cut.FindAll("div.mud-paper[style*='cursor']").First(d => d.TextContent.Contains(titulo)).Click();
+        cut.WaitForAssertion(() => cut.FindAll("div.mud-paper[style*='cursor']").First(d => d.TextContent.Contains(titulo)).Click());
 
     [Fact]
     public void RelatorioDePedidosPagos_filtra_por_conveniencia_e_limpa()
@@ -60,7 +60,7 @@ public class PedidosTests : TestePagina
         Dados.Pedidos.Add(new Pedido { Id = 7, ClienteId = 3, CriadoEm = DateTime.Now, EmpresasOfertadas = [2], Itens = [new(4, 6, "")] });
 
         cut.WaitForAssertion(() => Assert.Contains("🔔 NOVO PEDIDO! Pedido #7 aguardando resposta.", Avisos), TimeSpan.FromSeconds(45));
-        JSInterop.VerifyInvoke("playNovoPedidoSound");
+        cut.WaitForAssertion(() => JSInterop.VerifyInvoke("playNovoPedidoSound"));
         Assert.Single(Avisos);
         cut.WaitForAssertion(() => Assert.Contains("Pedido #7", Listados(cut)));
     }

@@ -93,7 +93,7 @@ public abstract class TestePagina : BunitContext, IAsyncLifetime
         cut.FindComponents<MudBaseInput<TValor>>().First(c => c.Instance.Label == rotulo).Instance;
 
     protected static void SairDoCampo(IRenderedComponent<ContainerFragment> cut, string rotulo) =>
-        cut.FindComponents<MudTextField<string>>().First(c => c.Instance.Label == rotulo).Find("input").Blur();
+        cut.WaitForAssertion(() => cut.FindComponents<MudTextField<string>>().First(c => c.Instance.Label == rotulo).Find("input").Blur());
 
     /// <summary>
     /// A user can only reach the page behind a modal dialog once it has closed; the pause is a
