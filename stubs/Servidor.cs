@@ -127,7 +127,7 @@ public static class Servidor
             p.Id,
             p.Nome,
             p.GTIN13,
-            CategoriaProduto = dados.Categorias.FirstOrDefault(c => c.Id == p.CategoriaProdutoId)?.Nome ?? "",
+            CategoriaProduto = NomeCategoria(dados, p.CategoriaProdutoId),
             p.CategoriaProdutoId,
             p.Ativo,
             p.Foto
@@ -185,7 +185,7 @@ public static class Servidor
                     ProdutoId = p.Id,
                     p.Nome,
                     p.GTIN13,
-                    CategoriaProduto = dados.Categorias.FirstOrDefault(c => c.Id == p.CategoriaProdutoId)?.Nome ?? "",
+                    CategoriaProduto = NomeCategoria(dados, p.CategoriaProdutoId),
                     p.CategoriaProdutoId,
                     ValorUnitario = preco?.ValorUnitario ?? 0,
                     EmEstoque = preco?.EmEstoque ?? false
@@ -414,7 +414,7 @@ public static class Servidor
                 RespostaPedidoId = resposta.Id,
                 PedidoId = p.Id,
                 p.ClienteId,
-                NomeCliente = dados.Clientes.FirstOrDefault(c => c.Id == p.ClienteId)?.Nome ?? "",
+                NomeCliente = NomeCliente(dados, p.ClienteId),
                 EmpresaId = empresa.Id,
                 empresa.NomeFantasia,
                 resposta.ValorTotal
@@ -430,10 +430,16 @@ public static class Servidor
     private static string NomeProduto(Dados dados, int produtoId) =>
         dados.Produtos.FirstOrDefault(p => p.Id == produtoId)?.Nome ?? "";
 
+    private static string NomeCategoria(Dados dados, int categoriaId) =>
+        dados.Categorias.FirstOrDefault(c => c.Id == categoriaId)?.Nome ?? "";
+
+    private static string NomeCliente(Dados dados, int clienteId) =>
+        dados.Clientes.FirstOrDefault(c => c.Id == clienteId)?.Nome ?? "";
+
     private static object Linha(Dados dados, Pedido p, string status, decimal valorTotal) => new
     {
         PedidoId = p.Id,
-        Cliente = dados.Clientes.FirstOrDefault(c => c.Id == p.ClienteId)?.Nome ?? "",
+        Cliente = NomeCliente(dados, p.ClienteId),
         Status = status,
         p.DistanciaKm,
         p.PrazoSugerido,
