@@ -1,6 +1,7 @@
 using CalsaLor.Admin.Components.Layouts;
 using CalsaLor.Admin.Components.Pages;
 using Microsoft.AspNetCore.Components;
+using Microsoft.AspNetCore.Components.Web;
 
 namespace CalsaLor.Admin.Tests;
 
@@ -104,8 +105,11 @@ public class CadastroEmpresaTests : TestePagina
         Preencher(cut, "CNPJ", "66.777.888/0001-40");
         Preencher(cut, "Tipo de Estabelecimento", 3);
         Preencher(cut, "CEP", "01001-000");
+        // Tab comes up in Logradouro, which holds the focus while the CEP's blur runs the look-up.
+        var logradouro = cut.FindComponents<MudBlazor.MudTextField<string>>().First(c => c.Instance.Label == "Logradouro");
+        logradouro.Find("input").KeyUp(new KeyboardEventArgs { Key = "Tab" });
         SairDoCampo(cut, "CEP");
-        cut.WaitForAssertion(() => Assert.Equal("Praça da Sé", Campo<string>(cut, "Logradouro").Value));
+        cut.WaitForAssertion(() => Assert.Equal("Praça da Sé", logradouro.Find("input").GetAttribute("value")));
         Assert.True(Campo<string>(cut, "Logradouro").Disabled);
         Preencher(cut, "Número", "10");
         Preencher(cut, "Senha", "abc123");

@@ -384,6 +384,11 @@ namespace CalsaLor.Admin.Components.Pages
             // Every field writes straight into the DTO or into confirmarSenha on each change, so
             // Cadastrar validates the current values.
             builder.AddComponentParameter(10, "ValueChanged", EventCallback.Factory.Create<string>(this, alterar));
+
+            // A field that the page can lock also shows what the page sets while it has the focus:
+            // Tab from CEP lands in Logradouro before the lookup fills it and locks it.
+            if (desabilitado.HasValue)
+                builder.AddComponentParameter(11, "TextUpdateSuppression", false);
             builder.CloseComponent();
             builder.CloseRegion();
         }
