@@ -142,14 +142,7 @@ public static class Servidor
         });
 
         admin.MapPut("/{id:int}", (int id, Produto alterado) =>
-        {
-            var indice = dados.Produtos.FindIndex(p => p.Id == id);
-            if (indice < 0)
-                return Results.NotFound();
-
-            dados.Produtos[indice] = alterado with { Id = id };
-            return Results.Ok();
-        });
+            Trocar(dados.Produtos, p => p.Id == id, alterado with { Id = id }));
 
         admin.MapDelete("/{id:int}", (int id) => MudarAtivo(dados, id, false));
         admin.MapPut("/{id:int}/reativar", (int id) => MudarAtivo(dados, id, true));

@@ -106,7 +106,7 @@ public class CadastroEmpresaTests : TestePagina
         Preencher(cut, "Tipo de Estabelecimento", 3);
         Preencher(cut, "CEP", "01001-000");
         // Tab comes up in Logradouro, which holds the focus while the CEP's blur runs the look-up.
-        var logradouro = cut.FindComponents<MudBlazor.MudTextField<string>>().First(c => c.Instance.Label == "Logradouro");
+        var logradouro = CampoDeTexto(cut, "Logradouro");
         logradouro.Find("input").KeyUp(new KeyboardEventArgs { Key = "Tab" });
         SairDoCampo(cut, "CEP");
         cut.WaitForAssertion(() => Assert.Equal("Praça da Sé", logradouro.Find("input").GetAttribute("value")));

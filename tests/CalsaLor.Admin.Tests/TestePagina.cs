@@ -92,8 +92,11 @@ public abstract class TestePagina : BunitContext, IAsyncLifetime
     protected static MudBaseInput<TValor> Campo<TValor>(IRenderedComponent<ContainerFragment> cut, string rotulo) =>
         cut.FindComponents<MudBaseInput<TValor>>().First(c => c.Instance.Label == rotulo).Instance;
 
+    protected static IRenderedComponent<MudTextField<string>> CampoDeTexto(IRenderedComponent<ContainerFragment> cut, string rotulo) =>
+        cut.FindComponents<MudTextField<string>>().First(c => c.Instance.Label == rotulo);
+
     protected static void SairDoCampo(IRenderedComponent<ContainerFragment> cut, string rotulo) =>
-        cut.WaitForAssertion(() => cut.FindComponents<MudTextField<string>>().First(c => c.Instance.Label == rotulo).Find("input").Blur());
+        cut.WaitForAssertion(() => CampoDeTexto(cut, rotulo).Find("input").Blur());
 
     /// <summary>
     /// A user can only reach the page behind a modal dialog once it has closed; the pause is a
