@@ -49,15 +49,16 @@ public class ClientesService
     }
 
     /// <summary>
-    /// The PUT response status is never checked, so a rejected update completes without an
-    /// exception.
+    /// A rejected update throws HttpRequestException, so the caller can show the error.
     /// </summary>
     public async Task AtualizarCliente(
     int id,
     ClienteDetalheDto cliente)
     {
-        await _http.PutAsJsonAsync(
+        var response = await _http.PutAsJsonAsync(
             $"https://api.painel-entregas.example/api/clientes/{id}",
             cliente);
+
+        response.EnsureSuccessStatusCode();
     }
 }

@@ -52,15 +52,17 @@ public class EmpresasService
     }
 
     /// <summary>
-    /// The PUT status is ignored, so callers cannot tell whether the save succeeded.
+    /// Throws HttpRequestException when the PUT is rejected, so callers can show the error.
     /// </summary>
     public async Task AtualizarEmpresa(
     int id,
     EmpresaDetalheDto empresa)
     {
-        await _http.PutAsJsonAsync(
+        var response = await _http.PutAsJsonAsync(
             $"https://api.painel-entregas.example/api/Empresas/{id}",
             empresa);
+
+        response.EnsureSuccessStatusCode();
     }
 
     /// <summary>

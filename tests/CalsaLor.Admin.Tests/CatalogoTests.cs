@@ -44,6 +44,25 @@ public class CatalogoTests : TestePagina
     }
 
     [Fact]
+    public void ProdutosAdmin_foto_grande_demais_mostra_erro_e_salvar_de_novo_nao_duplica()
+    {
+        Entrar("Admin", 1);
+        var cut = Pagina<ProdutosAdmin>();
+        Clicar(cut, "Novo Produto");
+        Preencher(cut, "Nome", "Energético 250ml");
+        Preencher(cut, "Categoria", 2);
+        cut.FindComponent<InputFile>().UploadFiles(InputFileContent.CreateFromBinary(new byte[11 * 1024 * 1024], "foto.jpg"));
+        Clicar(cut, "Salvar");
+        cut.WaitForAssertion(() => Assert.Contains(Avisos, a => a!.StartsWith("Erro ao salvar:")));
+
+        cut.FindComponent<InputFile>().UploadFiles(InputFileContent.CreateFromBinary([1, 2, 3], "foto.jpg"));
+        Clicar(cut, "Salvar");
+        cut.WaitForAssertion(() => Assert.Contains("Produto atualizado com sucesso!", Avisos));
+        var novo = Assert.Single(Dados.Produtos, p => p.Nome == "Energético 250ml");
+        Assert.Equal([1, 2, 3], Dados.Fotos[novo.Id]);
+    }
+
+    [Fact]
     public void Produtos_da_loja_marca_desmarca_muda_preco_e_salva()
     {
         Entrar("Conveniencia", 2);

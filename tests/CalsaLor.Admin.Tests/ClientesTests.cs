@@ -53,5 +53,9 @@ public class ClientesTests : TestePagina
         cut.WaitForAssertion(() => Assert.Contains("Cliente atualizado com sucesso.", Avisos));
         var cliente = Dados.Clientes.Single(c => c.Id == 2);
         Assert.Equal(("Bruno L.", "bruno123"), (cliente.Nome, cliente.Senha));
+
+        Dados.Clientes.Remove(cliente);
+        Clicar(cut, "Salvar");
+        cut.WaitForAssertion(() => Assert.Contains(Avisos, a => a!.StartsWith("Erro ao salvar:")));
     }
 }

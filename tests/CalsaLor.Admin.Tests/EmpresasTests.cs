@@ -68,6 +68,10 @@ public class EmpresasTests : TestePagina
         var empresa = Dados.Empresas.Single(e => e.Id == 2);
         Assert.Equal(("Central 24h", "Praça Sete de Setembro", "MG", "3106200", "nova123"),
             (empresa.NomeFantasia, empresa.Logradouro, empresa.UF, empresa.CodigoDoMunicipio, empresa.Senha));
+
+        Dados.Empresas.Remove(empresa);
+        Clicar(cut, "SALVAR");
+        cut.WaitForAssertion(() => Assert.Contains(Avisos, a => a!.StartsWith("Erro ao salvar:")));
     }
 
     [Fact]
@@ -106,5 +110,9 @@ public class EmpresasTests : TestePagina
         var empresa = Dados.Empresas.Single(e => e.Id == 2);
         Assert.Equal(("Marcos P. Pereira", "30130010", "Praça Sete de Setembro", "loja123"),
             (empresa.Responsavel, empresa.CEP, empresa.Logradouro, empresa.Senha));
+
+        Dados.Empresas.Remove(empresa);
+        Clicar(cut, "Salvar Alterações");
+        cut.WaitForAssertion(() => Assert.Contains("Não foi possível salvar o cadastro.", Avisos));
     }
 }

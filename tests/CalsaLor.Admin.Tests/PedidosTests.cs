@@ -65,6 +65,37 @@ public class PedidosTests : TestePagina
         cut.WaitForAssertion(() => Assert.Contains("Pedido #7", Listados(cut)));
     }
 
+    /// <summary>
+    /// Holds every request until the test lets them through, and records the paths asked for.
+    /// </summary>
+    private sealed class Retida(Task liberada, List<string> caminhos) : DelegatingHandler
+    {
+        protected override async Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken)
+        {
+            lock (caminhos)
+                caminhos.Add(request.RequestUri!.AbsolutePath);
+            await liberada;
+            return await base.SendAsync(request, cancellationToken);
+        }
+    }
+
+    [Fact]
+    public async Task MeusPedidos_deixada_antes_da_primeira_carga_nao_consulta_mais()
+    {
+        var liberada = new TaskCompletionSource();
+        var caminhos = new List<string>();
+        Services.ConfigureHttpClientDefaults(http => http.AddHttpMessageHandler(() => new Retida(liberada.Task, caminhos)));
+        Entrar("Conveniencia", 2);
+        Pagina<MeusPedidos>();
+
+        await DisposeComponentsAsync();
+        liberada.SetResult();
+
+        await Task.Delay(TimeSpan.FromSeconds(35));
+        lock (caminhos)
+            Assert.Equal(["/api/Pedidos/empresa/2", "/api/Pedidos/empresa/2/ativos"], caminhos);
+    }
+
     [Fact]
     public void Responder_pedido_envia_o_total_com_a_taxa_e_o_pedido_aguarda_o_cliente()
     {
@@ -76,11 +107,13 @@ public class PedidosTests : TestePagina
         Clicar(cut, "Responder");
         cut.WaitForAssertion(() => Assert.Contains("Proposta Retirada e Entrega", cut.Markup));
         Assert.Equal(5.00m, Campo<decimal>(cut, "Taxa de Entrega").Value);
+        Dados.Pedidos.Add(new Pedido { Id = 8, ClienteId = 1, CriadoEm = DateTime.Now, EmpresasOfertadas = [2], Itens = [new(1, 6, "")] });
         Preencher(cut, "Valor Unitário", 10.00m);
         cut.WaitForAssertion(() => Assert.Contains("Total: R$ 25,00", cut.Markup));
         Clicar(cut, "Enviar Resposta");
 
         cut.WaitForAssertion(() => Assert.Contains("Resposta enviada com sucesso!", Avisos));
+        cut.WaitForAssertion(() => Assert.Contains("🔔 NOVO PEDIDO! Pedido #8 aguardando resposta.", Avisos));
         var resposta = Assert.Single(Dados.Pedidos.Single(p => p.Id == 7).Respostas);
         Assert.Equal((2, 25.00m, 5.00m, 25, 10.00m), (resposta.EmpresaId, resposta.ValorTotal, resposta.TaxaEntrega, resposta.PrazoEntregaMinutos, resposta.Itens.Single().ValorUnitario));
         Filtrar(cut, "Aguardando Cliente");
@@ -133,16 +166,20 @@ public class PedidosTests : TestePagina
         Preencher(cut, "Nome do Entregador", "João");
         Preencher(cut, "Tipo de Veículo", 2);
         Preencher(cut, "Placa", "XYZ9A87");
+        Dados.Pedidos.Add(new Pedido { Id = 7, ClienteId = 3, CriadoEm = DateTime.Now, EmpresasOfertadas = [2], Itens = [new(4, 6, "")] });
         Clicar(cut, "Confirmar Saída");
 
         cut.WaitForAssertion(() => Assert.Contains("Pedido enviado para entrega!", Avisos));
+        cut.WaitForAssertion(() => Assert.Contains("🔔 NOVO PEDIDO! Pedido #7 aguardando resposta.", Avisos));
         var pedido = Dados.Pedidos.Single(p => p.Id == 3);
         Assert.Equal(("SaiuParaEntrega", "João", "Carro", "XYZ9A87"), (pedido.Status, pedido.NomeEntregador, pedido.TipoVeiculo, pedido.Placa));
         cut.WaitForAssertion(() => Assert.Contains("Carro", cut.Markup));
 
         DialogoFechado(cut);
+        Dados.Pedidos.Add(new Pedido { Id = 8, ClienteId = 1, CriadoEm = DateTime.Now, EmpresasOfertadas = [2], Itens = [new(1, 6, "")] });
         Clicar(cut, "✅ Finalizar");
         cut.WaitForAssertion(() => Assert.Contains("Pedido finalizado com sucesso!", Avisos));
+        cut.WaitForAssertion(() => Assert.Contains("🔔 NOVO PEDIDO! Pedido #8 aguardando resposta.", Avisos));
         Assert.Equal("Finalizado", pedido.Status);
     }
 

@@ -66,6 +66,9 @@ public class PedidoDetalhesDialog : ComponentBase
         if (!string.IsNullOrWhiteSpace(Cliente))
             AddCampo(builder, 1, "Cliente:", Cliente, "mb-2");
 
+        if (!string.IsNullOrWhiteSpace(Telefone))
+            AddCampo(builder, 22, "Telefone:", Telefone, "mb-2");
+
         if (!string.IsNullOrWhiteSpace(Endereco))
             AddCampo(builder, 2, "Endereço:", Endereco, "mb-2");
 

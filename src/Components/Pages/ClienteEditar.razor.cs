@@ -51,7 +51,17 @@ public partial class ClienteEditar
             return;
         }
 
-        await ClientesService.AtualizarCliente(cliente.Id, cliente);
+        try
+        {
+            await ClientesService.AtualizarCliente(cliente.Id, cliente);
+        }
+        catch (Exception ex)
+        {
+            // A rejected update stays on the form with the error, as the shop edit page does.
+            Snackbar.Add("Erro ao salvar: " + ex.Message, Severity.Error);
+
+            return;
+        }
         Snackbar.Add("Cliente atualizado com sucesso.", Severity.Success);
         // Uses cliente.Id, not the route Id, for the details page.
         Navigation.NavigateTo($"/clientes/{cliente.Id}");

@@ -54,7 +54,7 @@ public partial class MeuCadastro
         }
 
         // finally clears salvando even when AtualizarEmpresa throws, so the Salvar button is not
-        // left disabled; the error itself is not caught here.
+        // left disabled; a rejected save shows an error instead of the success message.
         try
         {
             salvando = true;
@@ -67,6 +67,12 @@ public partial class MeuCadastro
             Snackbar!.Add(
                 "Cadastro atualizado com sucesso!",
                 Severity.Success);
+        }
+        catch (Exception)
+        {
+            Snackbar!.Add(
+                "Não foi possível salvar o cadastro.",
+                Severity.Error);
         }
         finally
         {

@@ -39,6 +39,7 @@ public class MeusPedidos : ComponentBase, IDisposable
     private int? pedidoOperacaoId;
 
     private PeriodicTimer? timer;
+    private bool descartado;
     /// <summary>
     /// Filters only the orders from the first service list. The page renders PedidosFiltrados
     /// instead.
@@ -496,6 +497,10 @@ public class MeusPedidos : ComponentBase, IDisposable
 
         carregando = false;
 
+        // Leaving the page before the first load ends disposes it first; no polling is started then.
+        if (descartado)
+            return;
+
         // Polling starts only after the first load, so the first check comes 30 seconds after the
         // page finishes loading.
         timer = new PeriodicTimer(
@@ -716,9 +721,10 @@ public class MeusPedidos : ComponentBase, IDisposable
                     Severity.Success
                 );
 
-                // On success the lists are reloaded without alerts, so the answered order moves to
-                // its new status. On failure the lists are left as they were.
-                await CarregarPedidos(false);
+                // On success the lists are reloaded, so the answered order moves to its new status;
+                // alerts stay on, so an order that arrived while the dialog was open is announced.
+                // On failure the lists are left as they were.
+                await CarregarPedidos(true);
             }
             else
             {
@@ -834,10 +840,12 @@ public class MeusPedidos : ComponentBase, IDisposable
     }
 
     /// <summary>
-    /// Disposing the timer ends the polling loop started at initialization.
+    /// Disposing the timer ends the polling loop started at initialization; descartado keeps a
+    /// first load still running from starting it.
     /// </summary>
     public void Dispose()
     {
+        descartado = true;
         timer?.Dispose();
     }
 
@@ -884,7 +892,7 @@ public class MeusPedidos : ComponentBase, IDisposable
                     "Pedido enviado para entrega!",
                     Severity.Success);
 
-                await CarregarPedidos(false);
+                await CarregarPedidos(true);
             }
             else
             {
@@ -923,7 +931,7 @@ public class MeusPedidos : ComponentBase, IDisposable
                     "Pedido finalizado com sucesso!",
                     Severity.Success);
 
-                await CarregarPedidos(false);
+                await CarregarPedidos(true);
             }
             else
             {

@@ -603,8 +603,8 @@ using Microsoft.AspNetCore.Components.Forms;
 
     /// <summary>
     /// Saves the dialog contents. Zero in produtoEditandoId means create, any other value means
-    /// update that id. If any awaited call throws, the exception leaves the method: the dialog
-    /// stays open with the entered data, no success message is shown, and the list is not reloaded.
+    /// update that id. If any awaited call throws, the error is shown instead: the dialog stays
+    /// open with the entered data, no success message is shown, and the list is not reloaded.
     /// The finally block still clears salvando so the buttons become usable again.
     /// </summary>
     async Task Salvar()
@@ -619,6 +619,10 @@ using Microsoft.AspNetCore.Components.Forms;
             {
                 var id =
                     await ProdutosAdminService.Criar(produtoAtual);
+
+                // From here on the dialog edits the created product, so saving again after a
+                // failed photo upload updates it instead of creating a second one.
+                produtoEditandoId = id;
 
                 // The photo is optional. Without a selected file, only the record is sent, and an
                 // existing photo is not touched.
@@ -660,6 +664,13 @@ using Microsoft.AspNetCore.Components.Forms;
 
             // Renewed only after the reload, so the new URLs point at the just-uploaded photo.
             cacheBuster = DateTime.Now.Ticks;
+        }
+        catch (Exception ex)
+        {
+            // A photo over the size limit throws here too; the dialog stays open for another try.
+            Snackbar.Add(
+                "Erro ao salvar: " + ex.Message,
+                Severity.Error);
         }
         finally
         {
