@@ -12,6 +12,15 @@ public class PedidosTests : TestePagina
     private static void Filtrar(IRenderedComponent<ContainerFragment> cut, string titulo) =>
         cut.WaitForAssertion(() => cut.FindAll("div.mud-paper[style*='cursor']").First(d => d.TextContent.Contains(titulo)).Click());
 
+    /// <summary>
+    /// A customer's new order offered to this shop, reaching the API between two loads of the page.
+    /// </summary>
+    private void ChegaPedidoNovo(int id) =>
+        Dados.Pedidos.Add(new Pedido { Id = id, ClienteId = 3, CriadoEm = DateTime.Now, EmpresasOfertadas = [2], Itens = [new(4, 6, "")] });
+
+    private void NovoPedidoAvisado(IRenderedComponent<ContainerFragment> cut, int id, TimeSpan? espera = null) =>
+        cut.WaitForAssertion(() => Assert.Contains($"🔔 NOVO PEDIDO! Pedido #{id} aguardando resposta.", Avisos), espera);
+
     [Fact]
     public void RelatorioDePedidosPagos_filtra_por_conveniencia_e_limpa()
     {
@@ -57,9 +66,9 @@ public class PedidosTests : TestePagina
         var cut = Pagina<MeusPedidos>();
         cut.WaitForAssertion(() => Assert.Equal(5, Listados(cut).Count));
 
-        Dados.Pedidos.Add(new Pedido { Id = 7, ClienteId = 3, CriadoEm = DateTime.Now, EmpresasOfertadas = [2], Itens = [new(4, 6, "")] });
+        ChegaPedidoNovo(7);
 
-        cut.WaitForAssertion(() => Assert.Contains("🔔 NOVO PEDIDO! Pedido #7 aguardando resposta.", Avisos), TimeSpan.FromSeconds(45));
+        NovoPedidoAvisado(cut, 7, TimeSpan.FromSeconds(45));
         cut.WaitForAssertion(() => JSInterop.VerifyInvoke("playNovoPedidoSound"));
         Assert.Single(Avisos);
         cut.WaitForAssertion(() => Assert.Contains("Pedido #7", Listados(cut)));
@@ -107,13 +116,13 @@ public class PedidosTests : TestePagina
         Clicar(cut, "Responder");
         cut.WaitForAssertion(() => Assert.Contains("Proposta Retirada e Entrega", cut.Markup));
         Assert.Equal(5.00m, Campo<decimal>(cut, "Taxa de Entrega").Value);
-        Dados.Pedidos.Add(new Pedido { Id = 8, ClienteId = 1, CriadoEm = DateTime.Now, EmpresasOfertadas = [2], Itens = [new(1, 6, "")] });
+        ChegaPedidoNovo(8);
         Preencher(cut, "Valor Unitário", 10.00m);
         cut.WaitForAssertion(() => Assert.Contains("Total: R$ 25,00", cut.Markup));
         Clicar(cut, "Enviar Resposta");
 
         cut.WaitForAssertion(() => Assert.Contains("Resposta enviada com sucesso!", Avisos));
-        cut.WaitForAssertion(() => Assert.Contains("🔔 NOVO PEDIDO! Pedido #8 aguardando resposta.", Avisos));
+        NovoPedidoAvisado(cut, 8);
         var resposta = Assert.Single(Dados.Pedidos.Single(p => p.Id == 7).Respostas);
         Assert.Equal((2, 25.00m, 5.00m, 25, 10.00m), (resposta.EmpresaId, resposta.ValorTotal, resposta.TaxaEntrega, resposta.PrazoEntregaMinutos, resposta.Itens.Single().ValorUnitario));
         Filtrar(cut, "Aguardando Cliente");
@@ -166,20 +175,20 @@ public class PedidosTests : TestePagina
         Preencher(cut, "Nome do Entregador", "João");
         Preencher(cut, "Tipo de Veículo", 2);
         Preencher(cut, "Placa", "XYZ9A87");
-        Dados.Pedidos.Add(new Pedido { Id = 7, ClienteId = 3, CriadoEm = DateTime.Now, EmpresasOfertadas = [2], Itens = [new(4, 6, "")] });
+        ChegaPedidoNovo(7);
         Clicar(cut, "Confirmar Saída");
 
         cut.WaitForAssertion(() => Assert.Contains("Pedido enviado para entrega!", Avisos));
-        cut.WaitForAssertion(() => Assert.Contains("🔔 NOVO PEDIDO! Pedido #7 aguardando resposta.", Avisos));
+        NovoPedidoAvisado(cut, 7);
         var pedido = Dados.Pedidos.Single(p => p.Id == 3);
         Assert.Equal(("SaiuParaEntrega", "João", "Carro", "XYZ9A87"), (pedido.Status, pedido.NomeEntregador, pedido.TipoVeiculo, pedido.Placa));
         cut.WaitForAssertion(() => Assert.Contains("Carro", cut.Markup));
 
         DialogoFechado(cut);
-        Dados.Pedidos.Add(new Pedido { Id = 8, ClienteId = 1, CriadoEm = DateTime.Now, EmpresasOfertadas = [2], Itens = [new(1, 6, "")] });
+        ChegaPedidoNovo(8);
         Clicar(cut, "✅ Finalizar");
         cut.WaitForAssertion(() => Assert.Contains("Pedido finalizado com sucesso!", Avisos));
-        cut.WaitForAssertion(() => Assert.Contains("🔔 NOVO PEDIDO! Pedido #8 aguardando resposta.", Avisos));
+        NovoPedidoAvisado(cut, 8);
         Assert.Equal("Finalizado", pedido.Status);
     }
 
