@@ -1,4 +1,3 @@
-using CalsaLor.Admin.Admin.Components.Pages;
 using CalsaLor.Admin.Components.Pages;
 
 namespace CalsaLor.Admin.Tests;
