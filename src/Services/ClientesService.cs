@@ -26,11 +26,9 @@ public class ClientesService
 
     public async Task<ClienteDetalheDto?> ObterCliente(int id)
     {
-        var cliente =
+        return
             await _http.GetFromJsonAsync<ClienteDetalheDto>(
                 $"https://api.painel-entregas.example/api/clientes/{id}");
-
-        return cliente;
     }
 
     /// <summary>

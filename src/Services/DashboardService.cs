@@ -17,11 +17,9 @@ public class DashboardService
     public async Task<DashboardConvenienciaDto?>
         ObterDashboardConveniencia(int empresaId)
     {
-        var retorno =
+        return
             await _httpClient.GetFromJsonAsync<DashboardConvenienciaDto>(
                 $"https://api.painel-entregas.example/api/Dashboard/conveniencia/{empresaId}");
-
-        return retorno;
     }
 
     /// <summary>
@@ -29,11 +27,9 @@ public class DashboardService
     /// </summary>
     public async Task<DicaSistemaDto?> ObterDica()
     {
-        var retorno =
+        return
             await _httpClient.GetFromJsonAsync<DicaSistemaDto>(
                 "https://api.painel-entregas.example/api/Dashboard/dica");
-
-        return retorno;
     }
 }
 

@@ -44,11 +44,9 @@ public class EmpresasService
 
     public async Task<EmpresaDetalheDto?> ObterEmpresa(int id)
     {
-        var empresa =
+        return
             await _http.GetFromJsonAsync<EmpresaDetalheDto>(
                 $"https://api.painel-entregas.example/api/Empresas/{id}");
-
-        return empresa;
     }
 
     /// <summary>

@@ -70,10 +70,6 @@ public class LoginService
             throw new Exception(
                 "O servidor demorou para responder. Tente novamente daqui a pouco.");
         }
-        catch
-        {
-            throw;
-        }
     }
 
     /// <summary>

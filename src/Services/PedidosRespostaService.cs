@@ -19,10 +19,8 @@ public class PedidosRespostaService
         int pedidoId,
         int empresaId)
     {
-        var dados =
+        return
             await _http.GetFromJsonAsync<PedidoRespostaTelaDto>(
                 $"https://api.painel-entregas.example/api/Pedidos/resposta/{pedidoId}/{empresaId}");
-
-        return dados;
     }
 }

@@ -58,11 +58,9 @@ public class PedidosService
     {
         try
         {
-            var resposta = await _http.GetFromJsonAsync<PedidoDetalhesDto>(
+            return await _http.GetFromJsonAsync<PedidoDetalhesDto>(
                 $"https://api.calsalor.example/api/Pedidos/detalhes/{pedidoId}/{empresaId}"
             );
-
-            return resposta;
         }
         catch
         {

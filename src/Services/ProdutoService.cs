@@ -20,11 +20,9 @@ namespace CalsaLor.Admin.Services
         /// </summary>
         public async Task<ProdutosEmpresaTelaDto?> ObterProdutos(int empresaId)
         {
-            var resposta = await _httpClient.GetFromJsonAsync<ProdutosEmpresaTelaDto>(
+            return await _httpClient.GetFromJsonAsync<ProdutosEmpresaTelaDto>(
                 $"https://api.calsalor.example/api/Produtos/empresa/{empresaId}"
             );
-
-            return resposta;
         }
         /// <summary>
         /// Fire-and-forget in effect: the response status is discarded.
